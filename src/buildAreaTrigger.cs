@@ -32,9 +32,8 @@ public class buildAreaTrigger : MonoBehaviour
 				DialogueMember mbr = dialogue.AddItem("Участок свободен.", 0, 0, -1, "Беру...");
 				mbr.AddAnswer("Пойду еще посмотрю...");
                 
-                // The follow-up is reached through answer 0 on group 0, but answer 0 is handled as
-                // buying before Next can use it.
-                mbr = dialogue.AddItem("Выбери ответ \"Беру...\" и будет тебе счатье!",    1, 0, 0, "Аааа... Беру!") ;
+                // The follow-up is reached through answer 1, "Пойду еще посмотрю...", on group 0.
+                mbr = dialogue.AddItem("Выбери ответ \"Беру...\" и будет тебе счатье!",    1, 0, 1, "Аааа... Беру!") ;
 
              
                 

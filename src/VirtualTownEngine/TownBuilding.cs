@@ -20,7 +20,7 @@ namespace VirtualTownEngine
         /// The builder access level defaults to 9999 when it is not set.
         /// </summary>
         public int AccessLevelBldr = 9999;                      // default value.
-        public TownBuilding(GameObject aOwner, Citizen aBuilder)
+        public TownBuilding(GameObject aOwner, Citizen aBuilder = null)
         {
             List<string> lst = new List<string>();
             

@@ -353,9 +353,8 @@ namespace VirtualTownEngine
 		}
 		
 		/// <summary>
-		/// The first call takes the highest existing ID plus one; later calls return LastIDQuest +
-		/// 1 without storing it, so they repeat the same value. Example: existing IDs 3 and 7 give
-		/// 8, then every later call gives 9.
+		/// The first call takes the highest existing ID plus one; each later call stores and returns
+		/// the next one. Example: existing IDs 3 and 7 give 8, then 9, 10...
 		/// </summary>
 		public static int GetUniqueIDForQuest ()
 		{
@@ -384,7 +383,7 @@ namespace VirtualTownEngine
 				}
 			}
 			else
-				return LastIDQuest + 1;
+				return ++LastIDQuest;
 		}
 		
 		
@@ -452,12 +451,12 @@ namespace VirtualTownEngine
 			}
 			
 			/// <summary>
-			/// Values are compared as objects by reference, so boxed ints or times are never equal
-			/// even with the same value.
+			/// Values are compared by value, so two conditions with the same level, choice or state
+			/// are equal.
 			/// </summary>
 			public bool EqualCondition (QuestCondition aIncome)
 			{
-				if (aIncome.signType == signType && aIncome.ConditionValue == ConditionValue)
+				if (aIncome.signType == signType && object.Equals(aIncome.ConditionValue, ConditionValue))
 					return true;
 				else
 					return false;
@@ -476,7 +475,12 @@ namespace VirtualTownEngine
 			
 			public static QuestCondition IssueQuest (CustomQuest aOwner, SignCondition aSign, object aValue, string aAdditionalSignature)
 			{
-				return null;
+				QuestCondition condit = new QuestCondition();
+				condit.isExecuted = false;
+				condit.signType = aSign;
+				condit.ConditionValue = aValue;
+				
+				return condit;
 			}
 		}
 		
