@@ -88,6 +88,7 @@ public static class Host
 				case "enter":
 					GameObject player = GameObject.FindGameObjectsWithTag("Player").FirstOrDefault();
 					if (player == null) { Console.WriteLine("no player in this level"); return; }
+					player.transform.position = target.transform.position;
 					Deliver(target, "OnTriggerEnter", player.GetComponent<Collider>());
 					return;
 				case "click": Deliver(target, "OnClick", null); return;
@@ -172,7 +173,7 @@ public static class Host
 		Console.WriteLine(PathTo(go) + (go.activeSelf ? " active" : " inactive") + ", position " + t.position
 			+ ", rotation " + t.eulerAngles + ", scale " + t.localScale);
 		if (t.childCount > 0)
-			Console.WriteLine("  children: " + string.Join(", ", t.Cast<Transform>().Select(c => c.name)));
+			Console.WriteLine("  children: " + string.Join(", ", t.Cast<Transform>().Select(c => c.name + (c.gameObject.activeSelf ? "" : " (inactive)"))));
 		foreach (Component c in go.GetComponents<Component>())
 		{
 			if (c is Transform) continue;
@@ -204,6 +205,7 @@ public static class Host
 			return s.name + (s.enabled ? " playing" : " stopped") + ", layer " + s.layer + ", " + s.wrapMode;
 		}
 		if (value is UnityEngine.Object) return ((UnityEngine.Object)value).name;
+		if (value is WheelFrictionCurve) return "stiffness " + Format(((WheelFrictionCurve)value).stiffness);
 		if (value is MemoryStream) return "stream of " + ((MemoryStream)value).Length + " bytes";
 		if (value is Delegate) return ((Delegate)value).Method.Name;
 		if (value is float) return ((float)value).ToString("0.###", CultureInfo.InvariantCulture);

@@ -41,23 +41,28 @@ public class OBJ : MonoBehaviour
 
 		public int Corner (string token, List<Vector3> v, List<Vector2> vt, List<Vector3> vn)
 		{
+			string[] refs = token.Split('/');
+			int vi = Index(refs, 0, v.Count), ti = Index(refs, 1, vt.Count), ni = Index(refs, 2, vn.Count);
+			string key = vi + "/" + ti + "/" + ni;
 			int index;
-			if (corners.TryGetValue(token, out index))
+			if (corners.TryGetValue(key, out index))
 				return index;
 
-			string[] refs = token.Split('/');
-			vertices.Add(v[Index(refs[0], v.Count)]);
-			uv.Add(refs.Length > 1 && refs[1] != string.Empty ? vt[Index(refs[1], vt.Count)] : new Vector2(0, 0));
-			normals.Add(refs.Length > 2 && refs[2] != string.Empty ? vn[Index(refs[2], vn.Count)] : Vector3.zero);
+			vertices.Add(v[vi]);
+			uv.Add(ti < 0 ? new Vector2(0, 0) : vt[ti]);
+			normals.Add(ni < 0 ? Vector3.zero : vn[ni]);
 			index = vertices.Count - 1;
-			corners.Add(token, index);
+			corners.Add(key, index);
 			return index;
 		}
 
-		// Indices are 1-based; negative ones count back from the last element read so far.
-		static int Index (string s, int count)
+		// Indices are 1-based; negative ones count back from the last element read so far. -1 when
+		// the corner gives none.
+		static int Index (string[] refs, int n, int count)
 		{
-			int i = int.Parse(s, CultureInfo.InvariantCulture);
+			if (refs.Length <= n || refs[n] == string.Empty)
+				return -1;
+			int i = int.Parse(refs[n], CultureInfo.InvariantCulture);
 			return i < 0 ? count + i : i - 1;
 		}
 	}
