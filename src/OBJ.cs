@@ -91,7 +91,7 @@ public class OBJ : MonoBehaviour
 		foreach (unzipFileInfo member in unzipMembers)
 		{
 			if (member.nameFile.ToLower().Trim().EndsWith(".obj"))
-				return Encoding.UTF8.GetString(fromMemoryStream.GetBuffer(), (int)member.startOffset, (int)(member.endOffset - member.startOffset));
+				return Encoding.UTF8.GetString(fromMemoryStream.ToArray(), (int)member.startOffset, (int)(member.endOffset - member.startOffset));
 		}
 
 		return null;
