@@ -166,7 +166,7 @@ namespace UnityEngine
 			{
 				if (!s.enabled) continue;
 				s.time += Time.deltaTime;
-				if (s.wrapMode == WrapMode.Loop || s.time < s.length) continue;
+				if (s.wrapMode == WrapMode.Loop || s.time < s.length - 1e-4f) continue;
 				s.enabled = false;
 				if (s.endEvent != null) gameObject.SendMessage(s.endEvent);
 			}
