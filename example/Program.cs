@@ -125,7 +125,9 @@ public static class Host
 
 	static void Deliver(GameObject target, string message, object value)
 	{
-		if (!target.SendMessage(message, value))
+		if (!target.activeInHierarchy)
+			Console.WriteLine(PathTo(target) + " is not active");
+		else if (!target.SendMessage(message, value))
 			Console.WriteLine(PathTo(target) + " has no " + message);
 	}
 

@@ -102,7 +102,7 @@ public class TownTests
 	public void AMessageThatClosesOnItsEndClearsTheQueue()
 	{
 		Game.Town();
-		Game.Run("set Main Camera/Sovetnik sovetnikMng.canCloseOnAva true", "click Main Camera/Sovetnik/avatarka", "frames 40");
+		Game.Run("frames 40", "set Main Camera/Sovetnik sovetnikMng.canCloseOnAva true", "click Main Camera/Sovetnik/avatarka", "frames 40");
 		Advisor.AddStackMssg("Пока", 0.5f, true);
 		Advisor.AddStackMssg("Не покажется", 0.5f);
 		Game.Run("frames 20");
