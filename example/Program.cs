@@ -79,6 +79,11 @@ public static class Host
 				Deliver(Find(off ? rest.Substring(0, rest.Length - 4) : rest), "OnHover", !off);
 				return;
 			}
+			if (Array.IndexOf(new[] { "enter", "click", "type", "pick", "set" }, command) < 0)
+			{
+				Console.WriteLine("unknown command: " + command);
+				return;
+			}
 			// The others name an object, then what is done to it; object names may hold spaces.
 			string path = PathOf(rest);
 			GameObject target = Find(path);
@@ -94,8 +99,7 @@ public static class Host
 				case "click": Deliver(target, "OnClick", null); return;
 				case "type": target.GetComponent<UIInput>().value = value; return;
 				case "pick": target.GetComponent<UIPopupList>().value = value; return;
-				case "set": Set(target, value); return;
-				default: Console.WriteLine("unknown command: " + command); return;
+				default: Set(target, value); return;
 			}
 		}
 		catch (Exception e) when (e is ArgumentException || e is FormatException || e is IndexOutOfRangeException || e is NullReferenceException || e is OverflowException)
