@@ -42,7 +42,7 @@ public class BuildingEngine : MonoBehaviour
 
 	/// <summary>
 	/// 0 idle, 1 unpacking, 2 unpacked and waiting for Update, -1 failed; Update does nothing while
-	/// this is 0.
+	/// this is 0 or failed.
 	/// </summary>
 	private int zipLoadStatus = 0;
 	private MemoryStream unzipStream;
@@ -59,7 +59,7 @@ public class BuildingEngine : MonoBehaviour
 	/// </summary>
 	void Update ()
 	{
-		if (zipLoadStatus == 0)
+		if (zipLoadStatus <= 0)
 			return;
 
 		Transform foundModel = buildingArea.transform.FindChild("model");
@@ -68,18 +68,15 @@ public class BuildingEngine : MonoBehaviour
 			int OBJcount = 0;
 			foreach (var unp in unzipMembers)
 			{
-				// The suffix test throws for a member name shorter than four characters, so such
-				// an archive stops Update with an exception every frame.
 				string toLower = unp.nameFile.ToLower().Trim();
 				
-				if (toLower.Substring(toLower.Length - 4, 4) == ".obj")
+				if (toLower.EndsWith(".obj"))
 				{
 					OBJcount++;
 				}
 			}
 			
-			// Exactly one OBJ is accepted; zero or several set the failed state, which Update
-			// keeps re-checking because it only stops on 0.
+			// Exactly one OBJ is accepted; zero or several set the failed state, where Update stops.
 			if (OBJcount == 0) 
 			{
 				SetBuildingStatus("нет файла OBJ");
@@ -97,8 +94,8 @@ public class BuildingEngine : MonoBehaviour
 			SetBuildingStatus("чтение модели");
 			OBJ newObj = foundModel.gameObject.GetComponent<OBJ>();
 			{
-				// The OBJ loader receives the shared stream and member list by reference, so a
-				// later unpack overwrites what it reads.
+				// The OBJ loader receives the stream and member list by reference; a later unpack
+				// makes new ones.
 				newObj.fromMemoryStream = unzipStream;
 				newObj.unzipMembers = unzipMembers;
 				newObj.objPath = "memory";
@@ -239,7 +236,7 @@ public class BuildingEngine : MonoBehaviour
 		// and end offsets inside it.
 		MemoryStream zipMStream = new MemoryStream(data);
 		unzipStream = new MemoryStream();
-		unzipMembers.Clear();
+		unzipMembers = new List<unzipFileInfo>();
 		
 		// Member names are read as UTF-8 so names outside ASCII match the files inside the
 		// archive.
@@ -347,7 +344,7 @@ public class BuildingEngine : MonoBehaviour
 
 	/// <summary>
 	/// Packs the preview into a build request and closes the panel; the stream and member list are
-	/// shared with this panel, not copied.
+	/// handed on, not copied, and the next unpack makes new ones.
 	/// </summary>
 	public void SendBuildQuery()
 	{

@@ -65,15 +65,16 @@ public class myButtonCtrl : MonoBehaviour {
 					
 				}
 			}
-			if (Input.GetMouseButtonUp(0))
-			{  //установка нуля и смена цвета
-				// Release clears all three axes, not only the one this button set.
-				camOrbit.axisX = 0;
-				camOrbit.axisY = 0;
-				camOrbit.axisZoom = 0;
-				bttn.color = Color.white;
-				
-			}
+		}
+		if (Input.GetMouseButtonUp(0))
+		{  //установка нуля и смена цвета
+			// Release clears all three axes, not only the one this button set, wherever the
+			// pointer is; a button it has left keeps its hover-out colour.
+			camOrbit.axisX = 0;
+			camOrbit.axisY = 0;
+			camOrbit.axisZoom = 0;
+			if (mouseOver) bttn.color = Color.white;
+			
 		}
 		
 	}

@@ -84,8 +84,9 @@ public class previewCameraOrbit : MonoBehaviour
 	void LateUpdate()
 	{
 
-		// Zoom takes priority. Orbiting only runs on frames with no zoom axis.
-		if( axisZoom != 0 )
+		// Zoom takes priority unless a Control key is held, which pans instead. Orbiting only runs
+		// on frames with no zoom axis.
+		if( axisZoom != 0 && !Input.GetKey(KeyCode.LeftControl) && !Input.GetKey(KeyCode.RightControl) )
 		{	//зум колесиком
             // The step scales with the distance. With axisZoom 0.005 and zoomRate 2 the factor is
             // 0.005 * 4 * 2 * 0.125 = 0.005 of the distance per second.

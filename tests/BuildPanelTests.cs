@@ -53,8 +53,12 @@ public class BuildPanelTests
 		Load(Game.Zip("a.obj", Triangle, "b.obj", Triangle));
 		Assert.Equal(string.Format(Status, "слишком много OBJ"), StatusText);
 		Assert.Null(Game.Get<MeshFilter>("BuildingPreview/model"));
+		// A missing file after a good load leaves the adjusted fields as they were.
+		Load(Game.Zip("house.obj", Game.Cube));
+		Game.Run("click " + Game.Panel + "Move/incr_X");
 		Load("/nonexistent/house.zip");
 		Assert.Contains(Game.Log, line => line.Contains("/nonexistent/house.zip"));
+		Assert.Equal("0.25", Params()[0]);
 	}
 
 	[Fact]
@@ -139,6 +143,7 @@ public class BuildPanelTests
 		Game.Run("enter Town/Robot001", "click " + Game.Answers + "answItem1", "click " + Game.Answers + "answItem0");
 		TownMenager.OpenBuildingDlg(Game.Get<avatarMng>("Player").CitizenMember, Game.Get<buildAreaTrigger>("Town/Plot1/triggerer").townObject);
 		Load(Game.Zip("tri.obj", Triangle));
+		Assert.Equal("house.obj", CoreVirtualTown.LoadedObjects[0].unzipMembers.Single().nameFile);
 		Game.Run("click " + Game.Panel + "Send", "frames 2");
 		Assert.Equal(2, CoreVirtualTown.LoadedObjects.Count);
 		Assert.Single(Game.Obj("Town/Plot1").transform.Cast<Transform>(), t => t.name == "buildingObj");
@@ -177,6 +182,12 @@ public class BuildPanelTests
 		Assert.Equal(stopped, camera.position);
 		Game.Run("hover " + Game.Panel + "camLeft off");
 		Assert.Equal(0.721f, left.color.g);
+		// Released off the button, it stops too.
+		Game.Run("hover " + Game.Panel + "camRight", "mouse down 0", "frames 1", "hover " + Game.Panel + "camRight off", "mouse up 0", "frames 1");
+		stopped = camera.position;
+		Game.Run("frames 5");
+		Assert.Equal(stopped, camera.position);
+		Assert.Equal(0.721f, Game.Get<UISprite>(Game.Panel + "camRight").color.g);
 
 		float distance = Vector3.Distance(camera.position, model.position);
 		Game.Run("hover " + Game.Panel + "camZoomIn", "mouse down 0", "frames 20", "mouse up 0", "frames 30");
