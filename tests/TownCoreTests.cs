@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using VirtualTownEngine;
 using VirtualTownEngine.QuestSystem;
+using VirtualTownEngine.DialogueEngineNS;
 using Xunit;
 
 // Job 20: the town core's public calls.
@@ -90,6 +91,42 @@ public class TownCoreTests
 		Assert.Equal("потом", statuses["обучалка"].stValue);
 		statuses["Обучалка"] = null;
 		Assert.Equal("потом", statuses["обучалка"].stValue);
+
+		// An update drops the destroyable statuses whose time has passed.
+		statuses.AddStatus("Прошло", "1", 5);
+		statuses.AddStatus("Идёт", "1", 20);
+		statuses.AddStatus("Вечное", "1", 5, false);
+		CoreVirtualTown.TownTime = 10;
+		statuses.StatusUpdate();
+		CoreVirtualTown.TownTime = 0;
+		Assert.Null(statuses["Прошло"]);
+		Assert.NotNull(statuses["Идёт"]);
+		Assert.NotNull(statuses["Вечное"]);
+	}
+
+	[Fact]
+	public void ADialogueCopyHasItsOwnPhrasesWithTheirPictures()
+	{
+		UI2DSprite picture = new GameObject("picture").AddComponent<UI2DSprite>();
+		SolidDialogue dialogue = new SolidDialogue();
+		dialogue.DialogueName = "Робот";
+		dialogue.isDialogueFinish = true;
+		dialogue.CallBackFunc = (item, answer) => { };
+		Assert.Same(picture, dialogue.AddItem("Привет!", "Да", picture).Picture);
+		DialogueMember second = dialogue.AddItem("Помоги?", 1, 0, 0, "Нет", picture);
+		Assert.Same(picture, second.Picture);
+
+		SolidDialogue copy = dialogue.CopyTo();
+		Assert.Equal("Робот", copy.DialogueName);
+		Assert.True(copy.isDialogueFinish);
+		Assert.Same(dialogue.CallBackFunc, copy.CallBackFunc);
+		DialogueMember copied = copy.GetItem(1);
+		Assert.NotSame(second, copied);
+		Assert.Same(copy, copied.OwnerDlg);
+		Assert.Equal(new object[] { "Помоги?", 1, 0, 0, picture }, new object[] { copied.Text, copied.groupID, copied.groupOwner, copied.answerOwner, copied.Picture });
+		Assert.Equal(new[] { "Нет" }, copied.AnswerItems);
+		Assert.Same(dialogue, second.OwnerDlg);
+		Assert.Equal(2, dialogue.ItemsCount);
 	}
 
 	[Fact]

@@ -59,9 +59,9 @@ namespace VirtualTownEngine
             for (int i = this.fStatuses.Count - 1; i >= 0; i--)
             {
                 StatusMember item = this.fStatuses[i];
-                // Removes destroyable statuses whose stTimeLive is greater than TownTime. With the
-                // default of 0, one is removed only while TownTime is negative.
-                if (item.stDestroyable && item.stTimeLive > CoreVirtualTown.TownTime)
+                // Removes destroyable statuses whose stTimeLive has passed, being less than
+                // TownTime.
+                if (item.stDestroyable && item.stTimeLive < CoreVirtualTown.TownTime)
                     this.fStatuses.RemoveAt(i);
             }
         }

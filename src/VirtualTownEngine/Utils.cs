@@ -126,14 +126,16 @@ namespace VirtualTownEngine
 		static CoreVirtualTown ()
 		{
 			// Creating a Citizen here re-enters this class through AddActiveCitizen before the
-			// lists exist, which is why AddActiveCitizen creates ActiveCitizens itself.
+			// lists exist, which is why AddActiveCitizen creates ActiveCitizens itself, and the
+			// list it made, holding the town, is kept.
 			Citizen inlinePerson = new Citizen();
 			inlinePerson.ctzName = "Gcuptown";
 			inlinePerson.LevelAccess = 9999999;
 			inlinePerson.isActive = true;
 			
 			Citizens = new List<Citizen>();
-			ActiveCitizens = new List<Citizen>();
+			if (ActiveCitizens == null)
+				ActiveCitizens = new List<Citizen>();
 			CitizensRights = new Dictionary<Citizen, int>();
 			LoadedObjects = new List<LoadedObjectItem>();
 			AllQuests = new Dictionary<Citizen, List<VirtualTownEngine.QuestSystem.CustomQuest>>();
@@ -282,14 +284,14 @@ namespace VirtualTownEngine
 		}
 		
 		/// <summary>
-		/// Adds the quest to the recipient's list, creating the list on first use; the type
-		/// argument is not stored.
+		/// Adds the quest to the recipient's list, creating the list on first use.
 		/// </summary>
 		public static VirtualTownEngine.QuestSystem.QuestAtom ProduceQuestFor (CustomTownObject Sender, Citizen aRecipient, VirtualTownEngine.QuestSystem.QuestType aType,
 		                                                                       string title, int aQstLevel)
 		{
 			VirtualTownEngine.QuestSystem.QuestAtom quest = new VirtualTownEngine.QuestSystem.QuestAtom();
 			quest.Tittle = title;
+			quest.TypeQuest = aType;
 			quest.QuestWeightLevel = aQstLevel;
 			quest.Sender = Sender;
 			

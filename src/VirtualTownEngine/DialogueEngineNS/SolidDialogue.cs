@@ -43,15 +43,23 @@ namespace VirtualTownEngine.DialogueEngineNS
         /// экземпляр класса SolidDialogue (причем ПОЛНОЕ копирование).</remarks>
         public SolidDialogue CopyTo()
         {
-            // The new dialogue shares the same DialogueMember objects, and name, callback, level
-            // and finish flag are not copied.
+            // Each phrase is copied into a member of the new dialogue, with its answers and picture.
             SolidDialogue sd = new SolidDialogue();
-            
+            sd.DialogueName = this.DialogueName;
+            sd.CallBackFunc = this.CallBackFunc;
+            sd.fLevelAccess = this.fLevelAccess;
+            sd.isDialogueFinish = this.isDialogueFinish;
 
             sd.inQuest = this.inQuest;
             sd.owner = this.owner;
             foreach (DialogueMember itm in this.items) 
-                    sd.items.Add(itm);
+            {
+                    DialogueMember copy = new DialogueMember(itm.Text, itm.groupID, itm.groupOwner, itm.answerOwner);
+                    copy.Picture = itm.Picture;
+                    foreach (string answ in itm.AnswerItems)
+                        copy.AddAnswer(answ);
+                    copy.OwnerDlg = sd;
+            }
             return sd;
         }
 
@@ -71,6 +79,7 @@ namespace VirtualTownEngine.DialogueEngineNS
             DialogueMember tmpMem = new DialogueMember(text);
             // The member adds itself to items through the OwnerDlg setter.
             tmpMem.OwnerDlg = this;
+            tmpMem.Picture = pict;
             if (!string.IsNullOrEmpty(answer))
                 tmpMem.AddAnswer(answer);
             
@@ -108,6 +117,7 @@ namespace VirtualTownEngine.DialogueEngineNS
             tmpMem.groupID = grp;
             tmpMem.groupOwner = grpOwn;
             tmpMem.answerOwner = answOwn;
+            tmpMem.Picture = pict;
             
             // Завернуть диалог.
             tmpMem.OwnerDlg = this;
