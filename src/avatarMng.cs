@@ -96,7 +96,6 @@ public class avatarMng : MonoBehaviour
             // The static citizen is created once per run, so statuses and the tutorial flag carry
             // across scene loads.
             citizen = new Citizen();
-						citizen.ctzAvatarMenager = this;
 						citizen.ctzName = "User";
             
             // Non-destroyable statuses with time 0; StatusUpdate never removes these.
@@ -104,6 +103,8 @@ public class avatarMng : MonoBehaviour
             citizen.ctzStatuses.AddStatus("Обучалка Котэмурэ", "0", 0, false);
             citizen.ctzStatuses.AddStatus("Изменить аватар", "0", 0, false);
         }
+        // Each scene load's avatar takes the citizen over.
+        citizen.ctzAvatarMenager = this;
     }
 		
 		// Use this for initialization

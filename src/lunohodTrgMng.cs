@@ -83,6 +83,7 @@ public class lunohodTrgMng : MonoBehaviour {
 			if (answer == 0) { 
 				//"Поехали"
                 //Activate scene
+				ava.GoInHole = true;
 				Application.LoadLevel("level_1_crater");
 			}else TownMenager.mainTown.dlgSystem.EndTalking();
 		}

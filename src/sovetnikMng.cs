@@ -68,6 +68,7 @@ public class sovetnikMng : MonoBehaviour {
 			if (tekAlpha == 0)
 			{	//при первой итерации двигаем альфу и смещаем след. время
 				textMsg.alpha = 0;
+				textMsg.text = textsStack[0].text;
 				tekAlpha +=0.015f;
 				isEndShowText = false;
 				//если окно закрыто - отобразить его			
@@ -147,11 +148,11 @@ public class sovetnikMng : MonoBehaviour {
 	#region Public Methods
 	public void ShowSovetnik(string mssg)
 	{	//если передан текст - вставить его первым в текущем пикселе
-		// A non-empty message is shown at once and also queued with a 1.25 s hold.
+		// A non-empty message is shown at once and also queued first with a 1.25 s hold.
 		if(!string.IsNullOrEmpty(mssg)) 
 		{
 			textMsg.text = mssg;	
-			AddStackMssg(mssg,1.25f);
+			AddStackMssg(mssg,1.25f,false,0);
 		}
 		else if(textsStack.Count > 0)
 		{	//иначе вывести текущий текст стека

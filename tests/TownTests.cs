@@ -114,6 +114,24 @@ public class TownTests
 	}
 
 	[Fact]
+	public void AShownMessageGoesFirstAndOneAddedToTheOpenPanelIsShown()
+	{
+		Game.Town();
+		Game.Run("frames 40", "set Main Camera/Sovetnik sovetnikMng.canCloseOnAva true", "click Main Camera/Sovetnik/avatarka", "frames 40");
+		Advisor.AddStackMssg("Первое", 0.5f);
+		Advisor.AddStackMssg("Второе", 0.5f);
+		Advisor.ShowSovetnik("Срочно");
+		System.Collections.Generic.List<string> shown = new System.Collections.Generic.List<string>();
+		for (int i = 0; i < 1300; i++)
+		{
+			if (i == 1000) Advisor.AddStackMssg("Потом", 0.5f);
+			Game.Run("frames 1");
+			if (shown.Count == 0 || shown.Last() != Advisor.TextOfMessage) shown.Add(Advisor.TextOfMessage);
+		}
+		Assert.Equal(new[] { "Срочно", "Первое", "Второе", "Потом" }, shown);
+	}
+
+	[Fact]
 	public void DialogueWindowShowsPhrasesEchoesAnswersAndEndsTheTalk()
 	{
 		Game.Town();
@@ -236,5 +254,11 @@ public class TownTests
 		Assert.False(Talking);
 		Game.Run("enter Town/LunohodGarage");
 		Assert.True(Talking);
+
+		// The avatar of the town loaded again is the one the plot locks.
+		Answer(1);
+		Game.Run("enter Town/Plot1/triggerer");
+		Answer(0);
+		Assert.True(Avatar.inMenage);
 	}
 }
