@@ -87,6 +87,14 @@ public class CraterTests
 		Game.Run("frames 1");
 		// None grounded: all four average 40 rpm, 4.8 degrees more.
 		Assert.Equal(7.2f, WheelModel("L2").localRotation.eulerAngles.x, 3);
+
+		// Each wheel spins about the yaw it rests at.
+		WheelModel("L0").localRotation = Quaternion.Euler(0, 30, 0);
+		WheelModel("R0").localRotation = Quaternion.Euler(0, 150, 0);
+		Game.Call(Game.Get<lunahodMng.lunahodMng>("Lunohod"), "Awake");
+		Game.Run("frames 1");
+		Assert.Equal(30, WheelModel("L0").localRotation.eulerAngles.y, 3);
+		Assert.Equal(150, WheelModel("R0").localRotation.eulerAngles.y, 3);
 	}
 
 	[Fact]

@@ -155,7 +155,7 @@ namespace lunahodMng
 				whleft.whlTrn.localPosition = wLeftLclPos;
 				//revolve wheel around
 				whleft.rotation = Mathf.Repeat(whleft.rotation + time * leftAvgRpm * 360.0f/60.0f, 360.0f);
-				whleft.whlTrn.localRotation = Quaternion.Euler(whleft.rotation,whleft.startWheelAngle.y, whleft.startWheelAngle.z);
+				whleft.whlTrn.localRotation = Quaternion.Euler(whleft.rotation,whleft.startWheelAngle.eulerAngles.y, whleft.startWheelAngle.eulerAngles.z);
 				//accelaration
 				CalculateEngeenForce(whleft.whlCol, acclr, horiz);
 				//right wheel
@@ -177,7 +177,7 @@ namespace lunahodMng
 				whright.whlTrn.localPosition = wrightLclPos;
 				//revolve
 				whright.rotation = Mathf.Repeat(whright.rotation + time * rightAvgRpm * 360.0f/60.0f, 360.0f);
-				whright.whlTrn.localRotation = Quaternion.Euler(whright.rotation, whleft.startWheelAngle.y, whleft.startWheelAngle.z);
+				whright.whlTrn.localRotation = Quaternion.Euler(whright.rotation, whright.startWheelAngle.eulerAngles.y, whright.startWheelAngle.eulerAngles.z);
 				//accelaration
 				CalculateEngeenForce(whright.whlCol, acclr, -horiz);
 			}
@@ -251,6 +251,7 @@ namespace lunahodMng
 			{	//else accelarate
 				wlc.brakeTorque = 0;
 				wlc.motorTorque = accl * torqueMain;
+				sdwys.stiffness = 1;
 				// While accelerating, a turn replaces the forward torque with steer torque at half
 				// strength: 15 * 0.5 = 7.5 at full steer.
 				if (steer < 0) 
