@@ -3,8 +3,7 @@ using UnityEngine;
 using VirtualTownEngine;
 using Xunit;
 
-// Jobs 13 to 17: the build panel loads a zipped OBJ, adjusts it, builds it on the plot, closes; the
-// preview camera.
+// The build panel loads a zipped OBJ, adjusts it, builds it on the plot, closes; the preview camera.
 public class BuildPanelTests
 {
 	const string Status = "[83D2FF]ТЕКУЩИЙ СТАТУС:[-] [FFFF00] - {0} -[-]";

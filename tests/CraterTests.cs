@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Jobs 18 and 19: the lunar rover and the camera that follows it.
+// The lunar rover and the camera that follows it.
 public class CraterTests
 {
 	static WheelCollider Wheel(string name) { return Game.Get<WheelCollider>("Lunohod/collider" + name); }

@@ -6,7 +6,7 @@ using UnityEngine;
 using VirtualTownEngine;
 using Xunit;
 
-// Jobs 1 to 4: intro, character preview, cabinet, town start.
+// Intro, character preview, cabinet, town start.
 public class LevelTests
 {
 	[Fact]

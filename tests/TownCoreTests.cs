@@ -6,7 +6,7 @@ using VirtualTownEngine.QuestSystem;
 using VirtualTownEngine.DialogueEngineNS;
 using Xunit;
 
-// Job 20: the town core's public calls.
+// The town core's public calls.
 public class TownCoreTests
 {
 	public TownCoreTests() { Game.Reset(); }

@@ -3,7 +3,7 @@ using UnityEngine;
 using VirtualTownEngine;
 using Xunit;
 
-// Jobs 5 to 12: avatar, chat, advisor, dialogue window and the four dialogues of the town.
+// Avatar, chat, advisor, dialogue window and the four dialogues of the town.
 public class TownTests
 {
 	static avatarMng Avatar { get { return Game.Get<avatarMng>("Player"); } }
