@@ -68,9 +68,7 @@ public class BuildingEngine : MonoBehaviour
 			int OBJcount = 0;
 			foreach (var unp in unzipMembers)
 			{
-				string toLower = unp.nameFile.ToLower().Trim();
-				
-				if (toLower.EndsWith(".obj"))
+				if (unp.nameFile.ToLower().Trim().EndsWith(".obj"))
 				{
 					OBJcount++;
 				}
@@ -126,12 +124,9 @@ public class BuildingEngine : MonoBehaviour
 		
 		if (statusLbl != null)
 		{
-			string outStatus = string.Empty;
 			// Text already holding the header is shown as is; text with an NGUI colour tag gets
 			// only the header; plain text is also trimmed and wrapped in yellow dashes.
-			outStatus += status.ToLower().Contains("текущий статус") ? status : (status.Contains("[")) ? "[83D2FF]ТЕКУЩИЙ СТАТУС:[-] " + status : "[83D2FF]ТЕКУЩИЙ СТАТУС:[-] [FFFF00] - " + status.Trim() + " -[-]";
-			
-			statusLbl.text = outStatus;
+			statusLbl.text = status.ToLower().Contains("текущий статус") ? status : (status.Contains("[")) ? "[83D2FF]ТЕКУЩИЙ СТАТУС:[-] " + status : "[83D2FF]ТЕКУЩИЙ СТАТУС:[-] [FFFF00] - " + status.Trim() + " -[-]";
 		}
 	}
 
@@ -141,10 +136,9 @@ public class BuildingEngine : MonoBehaviour
 	/// </summary>
 	void LoadZipFromURL (string aURL)
 	{		
-		string loadUrl = aURL;
 		byte[] buff = new byte[2048];
 
-		if (loadUrl.Contains("http://") || loadUrl.Contains("https://"))
+		if (aURL.Contains("http://") || aURL.Contains("https://"))
 		{
 			WebClient client = new WebClient();
 			try
@@ -176,13 +170,13 @@ public class BuildingEngine : MonoBehaviour
 			finally
 			{
 				if (client != null)
-					((IDisposable)client).Dispose();
+					client.Dispose();
 			}
 		}
 		else
 		{ 
 			// An ftp address does nothing here.
-			if (loadUrl.Contains("ftp://"))
+			if (aURL.Contains("ftp://"))
 			{
 			}
 			else 
@@ -218,7 +212,7 @@ public class BuildingEngine : MonoBehaviour
 				finally
 				{
 					if (client != null)
-						((IDisposable)client).Dispose();
+						client.Dispose();
 				}
 			}
 		}
