@@ -97,7 +97,7 @@ public class OBJ : MonoBehaviour
 		return null;
 	}
 
-	static float F (string s)
+	static float ParseFloat (string s)
 	{
 		return float.Parse(s, CultureInfo.InvariantCulture);
 	}
@@ -113,21 +113,21 @@ public class OBJ : MonoBehaviour
 
 		foreach (string line in text.Split('\n'))
 		{
-			string[] f = line.Trim().Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
-			if (f.Length == 0)
+			string[] fields = line.Trim().Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
+			if (fields.Length == 0)
 				continue;
 
-			switch (f[0])
+			switch (fields[0])
 			{
-				case "v": v.Add(new Vector3(F(f[1]), F(f[2]), F(f[3]))); break;
-				case "vt": vt.Add(new Vector2(F(f[1]), F(f[2]))); break;
-				case "vn": vn.Add(new Vector3(F(f[1]), F(f[2]), F(f[3]))); break;
+				case "v": v.Add(new Vector3(ParseFloat(fields[1]), ParseFloat(fields[2]), ParseFloat(fields[3]))); break;
+				case "vt": vt.Add(new Vector2(ParseFloat(fields[1]), ParseFloat(fields[2]))); break;
+				case "vn": vn.Add(new Vector3(ParseFloat(fields[1]), ParseFloat(fields[2]), ParseFloat(fields[3]))); break;
 				case "o":
 				case "g":
 				{
 					if (EnforceSingleObj)
 						break;
-					string name = f.Length > 1 ? string.Join(" ", f, 1, f.Length - 1) : "default";
+					string name = fields.Length > 1 ? string.Join(" ", fields, 1, fields.Length - 1) : "default";
 					current = parts.Find(p => p.name == name);
 					if (current == null)
 					{
@@ -139,9 +139,9 @@ public class OBJ : MonoBehaviour
 				case "f":
 				{
 					// A polygon is fanned into triangles from its first corner.
-					int[] corners = new int[f.Length - 1];
-					for (int i = 1; i < f.Length; i++)
-						corners[i - 1] = current.Corner(f[i], v, vt, vn);
+					int[] corners = new int[fields.Length - 1];
+					for (int i = 1; i < fields.Length; i++)
+						corners[i - 1] = current.Corner(fields[i], v, vt, vn);
 					for (int i = 2; i < corners.Length; i++)
 						current.triangles.AddRange(new int[] { corners[0], corners[i - 1], corners[i] });
 					break;
